@@ -39,42 +39,47 @@ namespace WindowsFormsApplication1
             // until com_PDFForm_Free.
             doc = myform.com_PDFForm_Alloc();
 
-            myform.com_PDFForm_SetTextField(doc, "f1-1", "1 Test for Name");
-            myform.com_PDFForm_SetTextField(doc, "f1-2", "1 Test for Business Name");
-            myform.com_PDFForm_SetTextField(doc, "f1-3", "1 Test for f1-3");
-            myform.com_PDFForm_SetTextField(doc, "f1-4", "1 Test for f1-4");
-            myform.com_PDFForm_SetTextField(doc, "f1-5", "1 Test for f1-5");
-            myform.com_PDFForm_SetTextField(doc, "f1-6", "1 Test for f1-6");
+            try
+            {
+                myform.com_PDFForm_SetTextField(doc, "f1-1", "1 Test for Name");
+                myform.com_PDFForm_SetTextField(doc, "f1-2", "1 Test for Business Name");
+                myform.com_PDFForm_SetTextField(doc, "f1-3", "1 Test for f1-3");
+                myform.com_PDFForm_SetTextField(doc, "f1-4", "1 Test for f1-4");
+                myform.com_PDFForm_SetTextField(doc, "f1-5", "1 Test for f1-5");
+                myform.com_PDFForm_SetTextField(doc, "f1-6", "1 Test for f1-6");
 
-            myform.com_PDFForm_SetCheckBox(doc, "c1-4", "Off");
-            myform.com_PDFForm_SetCheckBox(doc, "c1-5", "Off");
-            myform.com_PDFForm_SetCheckBox(doc, "c1-1", "Yes");
-            myform.com_PDFForm_SetCheckBox(doc, "c1-2", "Yes");
+                myform.com_PDFForm_SetCheckBox(doc, "c1-4", "Off");
+                myform.com_PDFForm_SetCheckBox(doc, "c1-5", "Off");
+                myform.com_PDFForm_SetCheckBox(doc, "c1-1", "Yes");
+                myform.com_PDFForm_SetCheckBox(doc, "c1-2", "Yes");
 
-            myform.com_PDFForm_Apply(doc, src_pdf, dst_pdf, 0);
+                myform.com_PDFForm_Apply(doc, src_pdf, dst_pdf, 0);
 
-            // Clears the values set above so the second pass starts from empty fields; without it,
-            // any field set only in the first pass would carry into out2.pdf.
-            myform.com_PDFForm_ClearFields(doc);
+                // Clears the values set above so the second pass starts from empty fields; without it,
+                // any field set only in the first pass would carry into out2.pdf.
+                myform.com_PDFForm_ClearFields(doc);
 
-            myform.com_PDFForm_SetTextField(doc, "f1-1", "2 Test for Name");
-            myform.com_PDFForm_SetTextField(doc, "f1-2", "2 Test for Business Name");
-            myform.com_PDFForm_SetTextField(doc, "f1-3", "2 Test for f1-3");
-            myform.com_PDFForm_SetTextField(doc, "f1-4", "2 Test for f1-4");
-            myform.com_PDFForm_SetTextField(doc, "f1-5", "2 Test for f1-5");
-            myform.com_PDFForm_SetTextField(doc, "f1-6", "2 Test for f1-6");
+                myform.com_PDFForm_SetTextField(doc, "f1-1", "2 Test for Name");
+                myform.com_PDFForm_SetTextField(doc, "f1-2", "2 Test for Business Name");
+                myform.com_PDFForm_SetTextField(doc, "f1-3", "2 Test for f1-3");
+                myform.com_PDFForm_SetTextField(doc, "f1-4", "2 Test for f1-4");
+                myform.com_PDFForm_SetTextField(doc, "f1-5", "2 Test for f1-5");
+                myform.com_PDFForm_SetTextField(doc, "f1-6", "2 Test for f1-6");
 
-            myform.com_PDFForm_SetCheckBox(doc, "c1-4", "Off");
-            myform.com_PDFForm_SetCheckBox(doc, "c1-5", "Off");
-            myform.com_PDFForm_SetCheckBox(doc, "c1-1", "Yes");
-            myform.com_PDFForm_SetCheckBox(doc, "c1-2", "Yes");
+                myform.com_PDFForm_SetCheckBox(doc, "c1-4", "Off");
+                myform.com_PDFForm_SetCheckBox(doc, "c1-5", "Off");
+                myform.com_PDFForm_SetCheckBox(doc, "c1-1", "Yes");
+                myform.com_PDFForm_SetCheckBox(doc, "c1-2", "Yes");
 
-            // Same source form as the first Apply; only the last argument differs, 1 here versus 0
-            // there.
-            myform.com_PDFForm_Apply(doc, src_pdf, dst_pdf2, 1);
-
-            // Frees the handle from com_PDFForm_Alloc. It is skipped if any call above throws.
-            myform.com_PDFForm_Free(doc);
+                // Same source form as the first Apply; only the last argument differs, 1 here versus 0
+                // there.
+                myform.com_PDFForm_Apply(doc, src_pdf, dst_pdf2, 1);
+            }
+            finally
+            {
+                // Frees the handle from com_PDFForm_Alloc, also when a call above throws.
+                myform.com_PDFForm_Free(doc);
+            }
         }
         private void PDFFormFilling2()
         {
